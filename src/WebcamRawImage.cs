@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class WebcamRawImage : MonoBehaviour
+{
+    public RawImage rawimage;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        // Default constructor uses the default camera device.
+        WebCamTexture wct = new WebCamTexture();
+        rawimage.texture = wct;
+        // Set on the material too, so shaders reading mainTexture also show the feed.
+        rawimage.material.mainTexture = wct;
+        wct.Play();
+    }
+}

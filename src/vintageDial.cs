@@ -83,12 +83,14 @@ public class vintageDial : MonoBehaviour
 	private void setNeedleAngle(){
 
 		Debug.Log("Angle "+needle.transform.eulerAngles.z+ " Desired "+desiredAngle);
+		// eulerAngles.z is reported in 0..360: turned to -180..180 to compare with the signed angles.
+		float needleAngle = (needle.transform.eulerAngles.z + 180) % 360 - 180;
 
 		// The lamp is re-evaluated at most once per ledOnSeconds, so each state it shows lasts at
 		// least that long.
 		if(showPeakLed && (Time.time - ledTime) > ledOnSeconds){
 
-			if(needle.transform.eulerAngles.z >peakAngle){
+			if(needleAngle >peakAngle){
 				peakLed.GetComponent<Renderer>().material = materialLedOn;
 	
 			}else{
@@ -102,8 +104,7 @@ public class vintageDial : MonoBehaviour
 		Quaternion q = needle.transform.rotation;
 		Quaternion q2 = Quaternion.Euler(needle.transform.eulerAngles.x,needle.transform.eulerAngles.y,desiredAngle);
 		float speed = downSpeed;
-		// eulerAngles.z is reported in 0..360, so a negative desiredAngle always picks downSpeed.
-		if(needle.transform.eulerAngles.z < desiredAngle){
+		if(needleAngle < desiredAngle){
 			speed = upSpeed;
 		}
 		needle.transform.rotation = Quaternion.Lerp(q,q2,Time.deltaTime*speed);

@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in's state is static: one scene at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class ScriptTests
+{
+    private const int Rate = 44100;
+
+    // A mono sound of parts (frequency in Hz, amplitude, seconds) one after the other.
+    private static AudioClip Sound(params (float hz, float amplitude, float seconds)[] parts)
+    {
+        List<float> data = new List<float>();
+        foreach ((float hz, float amplitude, float seconds) in parts)
+        {
+            for (int i = 0; i < (int)(seconds * Rate); i++)
+            {
+                data.Add(amplitude * MathF.Sin(2 * MathF.PI * hz * i / Rate));
+            }
+        }
+        return Clip(data.ToArray());
+    }
+
+    private static AudioClip Clip(float[] data)
+    {
+        AudioClip clip = AudioClip.Create("heard", data.Length, 1, Rate, false);
+        clip.SetData(data, 0);
+        return clip;
+    }
+
+    // One second of a 440 Hz square wave: its odd harmonics raise every column from the fourth up,
+    // each by another amount.
+    private static AudioClip Square() =>
+        Clip(Enumerable.Range(0, Rate).Select(i => 0.8f * MathF.Sign(MathF.Sin(2 * MathF.PI * 440 * i / Rate))).ToArray());
+
+    private static void Run(float seconds)
+    {
+        for (int i = 0; i < Math.Round(seconds / 0.02); i++)
+        {
+            EngineLoop.Step(0.02f);
+        }
+    }
+
+    private static Scene Run(AudioClip heard, float seconds)
+    {
+        Scene scene = new Scene(heard);
+        Run(seconds);
+        return scene;
+    }
+
+    private static List<float> Amounts(Scene scene) => scene.mic.GetComponent<customSpectrumMeter>().amounts;
+
+    private static GameObject Part(Scene scene, string field) =>
+        (GameObject)typeof(lignesSpheres).GetField(field).GetValue(scene.mic.GetComponent<lignesSpheres>());
+
+    private static void At(float x, float y, Vector3 position)
+    {
+        Assert.Equal(x, position.x);
+        Assert.Equal(y, position.y);
+        Assert.Equal(0, position.z);
+    }
+
+    [Fact]
+    public void FifoBufferKeepsOrderAcrossTheWrapAndRefusesWhatDoesNotFit()
+    {
+        FIFOBuffer buffer = new FIFOBuffer(4);
+        float[] got = { 9, 9, 9, 9, 9 };
+        Assert.Equal(3, buffer.putValues(new float[] { 1, 2, 3 }, 3));
+        Assert.Equal(2, buffer.getValues(ref got, 2));
+        Assert.Equal(2, buffer.putValues(new float[] { 4, 5 }, 2));
+        Assert.Equal(-1, buffer.putValues(new float[] { 6 }, 1));
+        Assert.Equal(3, buffer.getValues(ref got, 5));
+        Assert.Equal(new float[] { 3, 4, 5, 0, 0 }, got);
+    }
+
+    [Fact]
+    public void MeterRaisesAColumnByPitchAndVolumeFollowsLoudness()
+    {
+        Scene low = Run(Sound((60, 0.8f, 1)), 0.5f);
+        List<float> lowAmounts = Amounts(low).ToList();
+        float loudVolume = low.mic.GetComponent<GetMicVolume>().lastDetectedVolume;
+        Scene high = Run(Sound((5000, 0.8f, 1)), 0.5f);
+        Assert.True(lowAmounts.IndexOf(lowAmounts.Max()) < Amounts(high).IndexOf(Amounts(high).Max()));
+        Assert.InRange(Amounts(high).Max(), 0.5f, 1);
+        Assert.True(loudVolume > 2);
+
+        Scene silent = Run(Sound((0, 0, 1)), 0.5f);
+        Assert.Equal(0, silent.mic.GetComponent<GetMicVolume>().lastDetectedVolume);
+        Assert.All(Amounts(silent), amount => Assert.Equal(0, amount));
+    }
+
+    [Fact]
+    public void BarsStandInARowScaledByTheAmounts()
+    {
+        Scene scene = Run(Square(), 0.5f);
+        List<GameObject> bars = scene.mic.GetComponent<visualizeSpectrum>().meter;
+        Assert.Equal(12, bars.Count);
+        for (int i = 0; i < bars.Count; i++)
+        {
+            At(3 * (i + 1), 0, bars[i].transform.position);
+            Assert.Equal(Amounts(scene)[i] * 2, bars[i].transform.localScale.y);
+        }
+    }
+
+    [Fact]
+    public void WaveMirrorsTheAmountsAboveMinHeightAndJoinsItsSpheres()
+    {
+        Scene scene = Run(Square(), 0.5f);
+        List<float> shown = Amounts(scene).GetRange(2, 7);
+        Assert.Contains(shown, amount => amount > 0.1f);
+        Assert.Contains(shown, amount => amount <= 0.1f);
+        for (int k = 1; k <= 7; k++)
+        {
+            float height = shown[k - 1] > 0.1f ? shown[k - 1] * 3 : 0;
+            At(2 * (k - 1), 0, Part(scene, "sphereMilieu" + k).transform.position);
+            At(2 * k, 0, Part(scene, "sphereMilieu" + (k + 1)).transform.position);
+            At(2 * k - 1, height, Part(scene, "sphereHaut" + k).transform.position);
+            At(2 * k - 1, -height, Part(scene, "sphereBas" + k).transform.position);
+            foreach (string row in new[] { "Haut", "Bas" })
+            {
+                Vector3 outer = Part(scene, "sphere" + row + k).transform.position;
+                LineRenderer left = Part(scene, "line" + row + (2 * k - 1)).GetComponent<LineRenderer>();
+                LineRenderer right = Part(scene, "line" + row + 2 * k).GetComponent<LineRenderer>();
+                Assert.Equal(Part(scene, "sphereMilieu" + k).transform.position, left.GetPosition(0));
+                Assert.Equal(outer, left.GetPosition(1));
+                Assert.Equal(Part(scene, "sphereMilieu" + (k + 1)).transform.position, right.GetPosition(0));
+                Assert.Equal(outer, right.GetPosition(1));
+            }
+        }
+    }
+
+    // The clips started over the whole sound: a play is a frame that began armed and ends playing.
+    private static List<string> Plays(AudioClip heard)
+    {
+        Scene scene = new Scene(heard);
+        List<string> plays = new List<string>();
+        for (int i = 0; i < Math.Round(heard.length / 0.02); i++)
+        {
+            bool armed = scene.player.enablePeakDetection;
+            EngineLoop.Step(0.02f);
+            if (armed && scene.player.audioSource.isPlaying)
+            {
+                plays.Add(scene.player.audioSource.clip.name);
+            }
+        }
+        return plays;
+    }
+
+    [Fact]
+    public void EachBurstAfterQuietPlaysTheClipOfItsLoudestColumnOnce()
+    {
+        Assert.Equal(new[] { "low", "mid", "high" }, Plays(Sound(
+            (0, 0, 2.5f), (60, 0.8f, 0.3f), (0, 0, 2.5f), (440, 0.8f, 0.3f), (0, 0, 2.5f), (5000, 0.8f, 0.3f), (0, 0, 1))));
+        // A sound above the quiet level for longer than maxMidSoundLength disarms before the peak.
+        Assert.Empty(Plays(Sound((0, 0, 2.5f), (440, 0.1f, 0.7f), (440, 0.8f, 0.3f))));
+    }
+
+    [Fact]
+    public void NeedleRisesPastPeakWithTheLampAndFallsBackInSilence()
+    {
+        Scene scene = Run(Sound((0, 0, 1), (440, 0.5f, 1), (0, 0, 2)), 1);
+        Assert.True(scene.NeedleAngle < -50);
+        Assert.False(scene.LampLit);
+        // From rest at -55 the needle rises at upSpeed: past peakAngle within 0.16 s.
+        Run(0.16f);
+        Assert.True(scene.NeedleAngle > scene.dial.peakAngle);
+        Run(0.84f);
+        Assert.True(scene.LampLit);
+        Run(1.5f);
+        Assert.True(scene.NeedleAngle < -50);
+        Assert.False(scene.LampLit);
+    }
+
+    [Fact]
+    public void WebcamFeedIsOnTheImageAndItsMaterialAndPlays()
+    {
+        Scene scene = Run(Sound((0, 0, 1)), 0.02f);
+        WebCamTexture feed = Assert.IsType<WebCamTexture>(scene.image.texture);
+        Assert.Same(feed, scene.image.material.mainTexture);
+        Assert.True(feed.isPlaying);
+    }
+}

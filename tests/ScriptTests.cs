@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using NAudio.Wave;
 using UnityEngine;
 using Xunit;
 
@@ -53,9 +55,6 @@ public class ScriptTests
     }
 
     private static List<float> Amounts(Scene scene) => scene.mic.GetComponent<customSpectrumMeter>().amounts;
-
-    private static GameObject Part(Scene scene, string field) =>
-        (GameObject)typeof(lignesSpheres).GetField(field).GetValue(scene.mic.GetComponent<lignesSpheres>());
 
     private static void At(float x, float y, Vector3 position)
     {
@@ -116,18 +115,18 @@ public class ScriptTests
         for (int k = 1; k <= 7; k++)
         {
             float height = shown[k - 1] > 0.1f ? shown[k - 1] * 3 : 0;
-            At(2 * (k - 1), 0, Part(scene, "sphereMilieu" + k).transform.position);
-            At(2 * k, 0, Part(scene, "sphereMilieu" + (k + 1)).transform.position);
-            At(2 * k - 1, height, Part(scene, "sphereHaut" + k).transform.position);
-            At(2 * k - 1, -height, Part(scene, "sphereBas" + k).transform.position);
+            At(2 * (k - 1), 0, scene.Part("sphereMilieu" + k).transform.position);
+            At(2 * k, 0, scene.Part("sphereMilieu" + (k + 1)).transform.position);
+            At(2 * k - 1, height, scene.Part("sphereHaut" + k).transform.position);
+            At(2 * k - 1, -height, scene.Part("sphereBas" + k).transform.position);
             foreach (string row in new[] { "Haut", "Bas" })
             {
-                Vector3 outer = Part(scene, "sphere" + row + k).transform.position;
-                LineRenderer left = Part(scene, "line" + row + (2 * k - 1)).GetComponent<LineRenderer>();
-                LineRenderer right = Part(scene, "line" + row + 2 * k).GetComponent<LineRenderer>();
-                Assert.Equal(Part(scene, "sphereMilieu" + k).transform.position, left.GetPosition(0));
+                Vector3 outer = scene.Part("sphere" + row + k).transform.position;
+                LineRenderer left = scene.Part("line" + row + (2 * k - 1)).GetComponent<LineRenderer>();
+                LineRenderer right = scene.Part("line" + row + 2 * k).GetComponent<LineRenderer>();
+                Assert.Equal(scene.Part("sphereMilieu" + k).transform.position, left.GetPosition(0));
                 Assert.Equal(outer, left.GetPosition(1));
-                Assert.Equal(Part(scene, "sphereMilieu" + (k + 1)).transform.position, right.GetPosition(0));
+                Assert.Equal(scene.Part("sphereMilieu" + (k + 1)).transform.position, right.GetPosition(0));
                 Assert.Equal(outer, right.GetPosition(1));
             }
         }
@@ -182,5 +181,30 @@ public class ScriptTests
         WebCamTexture feed = Assert.IsType<WebCamTexture>(scene.image.texture);
         Assert.Same(feed, scene.image.material.mainTexture);
         Assert.True(feed.isPlaying);
+    }
+
+    [Fact]
+    public void ExampleRunsTheSceneOnAWavFileAndSaysHowToCallIt()
+    {
+        Assert.Equal(2, Program.Main(new string[0]));
+        string path = Path.Combine(Path.GetTempPath(), "audio-scene-test.wav");
+        // Stereo at 22.05 kHz: 2.5 s of silence, then 0.3 s of a 440 Hz tone on both channels.
+        using (WaveFileWriter writer = new WaveFileWriter(path, new WaveFormat(22050, 16, 2)))
+        {
+            for (int i = 0; i < 2.8 * 22050; i++)
+            {
+                float sample = i < 2.5 * 22050 ? 0 : 0.8f * MathF.Sin(2 * MathF.PI * 440 * i / 22050);
+                writer.WriteSample(sample);
+                writer.WriteSample(sample);
+            }
+        }
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        int status = Program.Main(new[] { path });
+        Console.SetOut(console);
+        Assert.Equal(0, status);
+        Assert.Contains("webcam: on the image True, on its material True, playing True", output.ToString());
+        Assert.Contains(output.ToString().Split('\n'), line => line.StartsWith("2.6s") && line.Contains(" clip mid "));
     }
 }

@@ -63,6 +63,10 @@ public class Scene
     // A blank half-second clip in place of the missing sound art.
     private static AudioClip Placeholder(string name) => AudioClip.Create(name, 22050, 1, 44100, false);
 
+    // The object on a public GameObject field of lignesSpheres, such as "sphereHaut1".
+    public GameObject Part(string field) =>
+        (GameObject)typeof(lignesSpheres).GetField(field).GetValue(mic.GetComponent<lignesSpheres>());
+
     // The needle's angle, -180..180.
     public float NeedleAngle => (dial.needle.transform.eulerAngles.z + 180) % 360 - 180;
 

@@ -7,7 +7,7 @@ using UnityEngine;
 /// <summary>
 /// The engine's part and no more: hands the WAV file named on the command line to the microphone,
 /// builds the scene, runs its frames at a fixed step until the sound has ended and prints what the
-/// scripts produced every 0.1 s of engine time.
+/// scripts produced every 0.1 s of engine time, then ends the scene.
 /// </summary>
 public static class Program
 {
@@ -51,6 +51,10 @@ public static class Program
                     + $" clip {(player.isPlaying ? player.clip.name : "-")} needle {scene.NeedleAngle:F0} lamp {(scene.LampLit ? "on" : "off")}");
             }
         }
+        // The scene ends with the sound, as when the player quits.
+        WebCamTexture shown = scene.image.texture as WebCamTexture;
+        EngineLoop.Reset();
+        Console.WriteLine($"after the scene: webcam playing {shown != null && shown.isPlaying}, microphone recording {Microphone.recording}");
         return 0;
     }
 

@@ -34,4 +34,10 @@ public class GetMicVolume : MonoBehaviour
         }
         lastDetectedVolume = Mathf.Sqrt(sum / samples.Length) * 100;
     }
+
+    // The recording is ended with the object, so the microphone is released.
+    void OnDestroy()
+    {
+        Microphone.End(null);
+    }
 }

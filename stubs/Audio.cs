@@ -77,12 +77,20 @@ namespace UnityEngine
         }
     }
 
-    // Device stand-in: the host sets heard to the sound that the microphone hears.
+    // Device stand-in: the host sets heard to the sound that the microphone hears, and reads whether
+    // it records.
     public static class Microphone
     {
         public static AudioClip heard;
+        public static bool recording { get; private set; }
 
         // Hands back the sound heard, at its own length and rate.
-        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency) => heard;
+        public static AudioClip Start(string deviceName, bool loop, int lengthSec, int frequency)
+        {
+            recording = true;
+            return heard;
+        }
+
+        public static void End(string deviceName) => recording = false;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine, the host that loads the scripts and cannot run here: the objects,
 // components, maths, time and frame loop that the scripts use, and no more. EngineLoop is the
-// host's side: it runs Start and Update of every MonoBehaviour, as the engine's player loop does.
+// host's side: it runs Start, Update and OnDestroy of every MonoBehaviour, as the engine's player
+// loop does.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -161,9 +162,14 @@ namespace UnityEngine
             }
         }
 
-        // Forgets every object and the microphone's sound, and sets the time back to 0.
+        // Unloads the scene, as loading another does: OnDestroy of every behaviour, then forgets every
+        // object and the microphone's sound, and sets the time back to 0.
         public static void Reset()
         {
+            foreach (MonoBehaviour behaviour in behaviours)
+            {
+                Call(behaviour, "OnDestroy");
+            }
             objects.Clear();
             behaviours.Clear();
             started = 0;

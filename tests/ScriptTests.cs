@@ -175,12 +175,19 @@ public class ScriptTests
     }
 
     [Fact]
-    public void WebcamFeedIsOnTheImageAndItsMaterialAndPlays()
+    public void WebcamFeedIsOnTheImageAndItsMaterialAndTheDevicesStopWhenTheSceneEnds()
     {
         Scene scene = Run(Sound((0, 0, 1)), 0.02f);
         WebCamTexture feed = Assert.IsType<WebCamTexture>(scene.image.texture);
         Assert.Same(feed, scene.image.material.mainTexture);
         Assert.True(feed.isPlaying);
+        Assert.True(Microphone.recording);
+        // Unloading the scene stops the feed and the recording; one unloaded before its first frame
+        // has no feed to stop.
+        new Scene(Sound((0, 0, 1)));
+        Assert.False(feed.isPlaying);
+        Assert.False(Microphone.recording);
+        new Scene(Sound((0, 0, 1)));
     }
 
     [Fact]

@@ -22,7 +22,7 @@ public class vintageDial : MonoBehaviour
 	private float totalAngle = 110;
 	private float refValue = 0.1f;
 	private float timeSample;
-	private float sampleMilliseconds = 0.05f;
+	private float sampleSeconds = 0.05f;
 	public float upSpeed = 15;
 	public float downSpeed = 9;
 
@@ -48,7 +48,7 @@ public class vintageDial : MonoBehaviour
 			peakLed.GetComponent<Renderer>().enabled = false;
 		}
 
-		if((Time.time - timeSample ) > sampleMilliseconds ){
+		if((Time.time - timeSample ) > sampleSeconds ){
 
 			// Both channel buffers are refilled every sample tick, so the summing below never
 			// builds up across ticks; channel 1 is read even when only the left channel is

@@ -3,7 +3,7 @@ public class FIFOBuffer
 	private float[] innerData;
 	private int startIndex;
 	private int endIndex;
-	private int totalCurrent;
+	private int capacity;
 	private int DEFAULT_MAX_DATA = 20*1024;
 
 	public FIFOBuffer()
@@ -11,22 +11,22 @@ public class FIFOBuffer
 		innerData = new float[DEFAULT_MAX_DATA];
 		startIndex = 0;
 		endIndex = 0;
-		totalCurrent = DEFAULT_MAX_DATA;
+		capacity = DEFAULT_MAX_DATA;
 	}
 
-	public FIFOBuffer(int maxValue)
+	public FIFOBuffer(int capacity)
 	{
-		innerData = new float[maxValue];
+		innerData = new float[capacity];
 		startIndex = 0;
 		endIndex = 0;
-		totalCurrent = maxValue;
+		this.capacity = capacity;
 	}
 
 	public int putValues(float[] samples, int numSamples)
 	{
 		// >= keeps one slot free, since start equal to end means empty. A batch that does not fit
 		// is refused whole with -1.
-		if (numValues() + numSamples >= totalCurrent)
+		if (numValues() + numSamples >= capacity)
 		{
 			return -1;
 		}
@@ -34,7 +34,7 @@ public class FIFOBuffer
 		for (int i=0; i<numSamples; ++i)
 		{
 			innerData[endIndex++] = samples[i];
-			endIndex %= totalCurrent;
+			endIndex %= capacity;
 		}
 
 		return numSamples;
@@ -92,7 +92,7 @@ public class FIFOBuffer
 		}
 
 		// Wrapped case, e.g. capacity 10, start 8, end 3: 2 + 3 = 5 values.
-		return (totalCurrent-startIndex) + endIndex;
+		return (capacity-startIndex) + endIndex;
 	}
 
 	private int getRealIndex(int bufferIndex)
@@ -108,12 +108,12 @@ public class FIFOBuffer
 			return index;
 		}
 
-		if (index < totalCurrent)
+		if (index < capacity)
 		{
 			return index;
 		}
 
-		index = index % totalCurrent;
+		index = index % capacity;
 		return index;
 	}
 
@@ -128,7 +128,7 @@ public class FIFOBuffer
 		else
 		{
 			startIndex += amount;
-			startIndex %= totalCurrent;
+			startIndex %= capacity;
 		}
 	}
 }

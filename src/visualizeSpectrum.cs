@@ -22,7 +22,7 @@ public class visualizeSpectrum : MonoBehaviour
         int numColum = this.GetComponent<customSpectrumMeter>().numColums;
         for(int i = 0; i < numColum; i++)
         {
-            GameObject g = (GameObject)Instantiate(col, new Vector3(i * spacing + 3, 0, 0), Quaternion.identity);
+            GameObject g = Instantiate(col, new Vector3(i * spacing + 3, 0, 0), Quaternion.identity);
             meter.Add(g);
         }
     }
